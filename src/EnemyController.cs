@@ -180,9 +180,8 @@ public class EnemyController : MonoBehaviour
         gm = GameObject.Find("GameController");
         targetPlayer();
         faceTarget();
-        // The first action waits until Time.time passes actionDelayAfterSpawn, measured from game
-        // start, not from spawn.
-        nextAction = actionDelayAfterSpawn;
+        // The first action waits actionDelayAfterSpawn seconds from spawn.
+        nextAction = Time.time + actionDelayAfterSpawn;
     }
 
     private void Update()
