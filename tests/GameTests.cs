@@ -24,11 +24,9 @@ public class GameTests
         Program.Step("click Start");
     }
 
-    GameObject EnemyBullet(float x, float z, float dx, float dz)
+    void EnemyBullet(float x, float z, float dx, float dz)
     {
-        GameObject bullet = Place(EnemyPrefab.enemyBulletPrefab, x, z);
-        bullet.GetComponent<EnemyBulletTravel>().bulletDir = new Vector3(dx, 0, dz);
-        return bullet;
+        Place(EnemyPrefab.enemyBulletPrefab, x, z).GetComponent<EnemyBulletTravel>().bulletDir = new Vector3(dx, 0, dz);
     }
 
     bool[] Shown() => new[] { game.title.gameObject, game.titleBody.gameObject, game.startButton.gameObject, game.scoreText.gameObject,
