@@ -21,15 +21,16 @@ public class EnemyBulletTravel : MonoBehaviour
             if (vicinity[i].gameObject.tag == "Wall")
             {
                 Destroy(gameObject);
+                break;
             }
 
-            // A bullet touching several segments in one frame damages each of them, since the loop
-            // keeps running after Destroy.
+            // The bullet stops at the first thing it touches, so one shot damages at most one segment.
             if (vicinity[i].gameObject.tag == "Body")
             {
                 Instantiate(puff, transform.position, new Quaternion(0, 0, 0, 0));
                 vicinity[i].gameObject.GetComponent<BodyDamage>().takeDamage();
                 Destroy(gameObject);
+                break;
             }
 
             // Touching the head kills it outright, whatever its body's state.
@@ -38,6 +39,7 @@ public class EnemyBulletTravel : MonoBehaviour
                 Instantiate(puff, transform.position, new Quaternion(0, 0, 0, 0));
                 vicinity[i].gameObject.GetComponent<PlayerController>().KillHead();
                 Destroy(gameObject);
+                break;
             }
         }
     }

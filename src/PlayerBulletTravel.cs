@@ -21,6 +21,7 @@ public class PlayerBulletTravel : MonoBehaviour
             if (vicinity[i].gameObject.tag == "Wall")
             {
                 Destroy(gameObject);
+                break;
             }
 
             // Meeting an enemy bullet removes both shots.
@@ -29,6 +30,7 @@ public class PlayerBulletTravel : MonoBehaviour
                 Instantiate(puff, transform.position, new Quaternion(0, 0, 0, 0));
                 Destroy(vicinity[i].gameObject);
                 Destroy(gameObject);
+                break;
             }
 
             if (vicinity[i].gameObject.tag == "Enemy")
@@ -41,6 +43,7 @@ public class PlayerBulletTravel : MonoBehaviour
                 GameObject targetPlayer = GameObject.Find("Head(Clone)");
                 gm.GetComponent<GameController>().addToScore(10 * (targetPlayer.GetComponent<PlayerController>().SnakeBody.Count+1));
                 Destroy(gameObject);
+                break;
             }
 
             // Player shots also wear down the player's own segments.
@@ -49,12 +52,14 @@ public class PlayerBulletTravel : MonoBehaviour
                 Instantiate(puff, transform.position, new Quaternion(0, 0, 0, 0));
                 vicinity[i].gameObject.GetComponent<BodyDamage>().takeDamage();
                 Destroy(gameObject);
+                break;
             }
 
             // The head only absorbs the shot; it takes no damage from its own bullets.
             if (vicinity[i].gameObject.tag == "Head")
             {
                 Destroy(gameObject);
+                break;
             }
         }
     }
