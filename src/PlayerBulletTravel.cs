@@ -41,7 +41,11 @@ public class PlayerBulletTravel : MonoBehaviour
                 // Points scale with length: ten per segment plus ten for the head, so a
                 // three-segment snake earns 40 per kill.
                 GameObject targetPlayer = GameObject.Find("Head(Clone)");
-                gm.GetComponent<GameController>().addToScore(10 * (targetPlayer.GetComponent<PlayerController>().SnakeBody.Count+1));
+                // A kill after the head is gone scores nothing.
+                if (targetPlayer != null)
+                {
+                    gm.GetComponent<GameController>().addToScore(10 * (targetPlayer.GetComponent<PlayerController>().SnakeBody.Count+1));
+                }
                 Destroy(gameObject);
                 break;
             }
