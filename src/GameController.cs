@@ -55,11 +55,11 @@ public class GameController : MonoBehaviour
         }
 
         bool allClear = true;
-        // Rejects a spawn cell holding the head or a body segment.
+        // Rejects a spawn cell holding the head, a body segment or another enemy.
         Collider[] nearSpawn = Physics.OverlapSphere(spawnPoint, 0.4f);
         foreach(Collider obj in nearSpawn)
         {
-            if(obj.tag == "Head" || obj.tag == "Body")
+            if(obj.tag == "Head" || obj.tag == "Body" || obj.tag == "Enemy")
             {
                 allClear = false;
             }

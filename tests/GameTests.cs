@@ -134,22 +134,24 @@ public class GameTests
         EnemyPrefab.moveChance = 0;
         Begin();
         Head.transform.position = new Vector3(-6, 1, 0);
+        var corners = new[] { (-6f, -6f), (-6f, 7f), (7f, -6f), (7f, 7f) };
         for (int x = -6; x <= 7; x++)
         {
             for (int z = -6; z <= 7; z++)
             {
                 bool strip = x <= -5 || x >= 6 || z <= -5 || z >= 6;
-                if (strip && (x, z) != (7, 7) && (x, z) != (-6, 0))
+                if (strip && !corners.Contains((x, z)) && (x, z) != (-6, 0))
                 {
                     Place(HeadPrefab.bodyPrefab, x, z);
                 }
             }
         }
+        // Four spawns at most, one for each free corner: a fifth would find no free cell.
         game.enemySpawnRate = 0.1f;
-        Program.Step("20");
+        Program.Step("12");
         GameObject[] enemies = Tagged("Enemy");
         Assert.NotEmpty(enemies);
-        Assert.All(enemies, e => Assert.Equal((7f, 7f), (e.transform.position.x, e.transform.position.z)));
+        Assert.All(enemies, e => Assert.Contains((e.transform.position.x, e.transform.position.z), corners));
     }
 
     [Fact]
