@@ -158,18 +158,17 @@ public class EnemyController : MonoBehaviour
         // are not caught.
         Collider[] inFrontOfEnemy = Physics.OverlapSphere(transform.position + facingDirection, 0.4f);
 
-        // Despite the name, true means the step goes ahead; a body segment or another enemy ahead
-        // stops it.
-        bool cancelAction = true;
+        // A body segment or another enemy ahead stops the step.
+        bool canMove = true;
         for (int i = 0; i < inFrontOfEnemy.Length; i++)
         {
             if (inFrontOfEnemy[i].gameObject.tag == "Body" || inFrontOfEnemy[i].gameObject.tag == "Enemy")
             {
-                cancelAction = false;
+                canMove = false;
             }
         }
 
-        if (cancelAction)
+        if (canMove)
         {
             transform.position = transform.position + facingDirection; //moves 1 unit forwards
         }

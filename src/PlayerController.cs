@@ -119,9 +119,8 @@ public class PlayerController : MonoBehaviour
 
                 // The radius under half a cell tests only the target cell.
                 Collider[] presentDesiredPosition = Physics.OverlapSphere(desiredPosition, 0.4f);
-                // Despite the name, true means the move goes ahead; a wall, head or body in the
-                // target cell blocks it and stops the scan.
-                bool cancelMovement = true;
+                // A wall, head or body in the target cell blocks the move and stops the scan.
+                bool canMove = true;
                 bool pelletCollected = false;
                 bool headOnEnemyBullet = false;
 
@@ -130,7 +129,7 @@ public class PlayerController : MonoBehaviour
                 {
                     if (presentDesiredPosition[i].gameObject.tag == "Wall" || presentDesiredPosition[i].gameObject.tag == "Head" || presentDesiredPosition[i].gameObject.tag == "Body")
                     {
-                        cancelMovement = false;
+                        canMove = false;
                         break;
                     }
 
@@ -143,7 +142,7 @@ public class PlayerController : MonoBehaviour
                     }
                 }
 
-                if (cancelMovement)
+                if (canMove)
                 {
                     if (headOnEnemyBullet)
                     {
